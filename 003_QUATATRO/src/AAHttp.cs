@@ -1,0 +1,104 @@
+using System;
+using System.Net;
+using System.Windows.Forms;
+using System.IO;
+using System.Text;
+using System.Collections.Specialized;
+
+namespace QUATATRO
+{
+    /// <summary>
+    /// Static helpers for the outgoing HTTP calls; connection failures are reported to the user in
+    /// a message box rather than thrown to the caller.
+    /// </summary>
+    public static class AAHttp
+    {
+
+       
+        /// <summary>
+        /// Returns null when the server cannot be reached, after the warning box is closed, so
+        /// callers must check for null.
+        /// </summary>
+        public static byte[] Post(string uri, NameValueCollection pairs)
+        {
+            byte[] response=null;
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    // A null proxy skips automatic proxy detection and connects directly.
+                    client.Proxy = null;
+                    client.Encoding = Encoding.UTF8;
+                    response = client.UploadValues(uri, pairs);
+                }
+            }
+            catch (System.Net.WebException e)
+            {
+                MessageBox.Show(e.Message, "Error! Could not connect the server", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// Unlike the other helpers, any download failure propagates to the caller.
+        /// </summary>
+        public static string getJSONfromURL(string url)
+        {
+            string json = "";
+            using (var client = new WebClient())
+            {
+                json = client.DownloadString(url);
+            }
+            return json;
+        }
+        /// <summary>
+        /// Sends postData as a UTF-8 JSON body and returns the whole reply text.
+        /// </summary>
+        public static string MakeWebRequest(string url, string postData)
+        {
+            string results = "";
+            try
+            {
+
+                HttpWebRequest httpWebRequest2 = (HttpWebRequest)WebRequest.Create(url);
+
+                httpWebRequest2.Method = "POST";
+                var data = Encoding.UTF8.GetBytes(postData);
+
+                httpWebRequest2.ContentType = "application/json";
+                // The length is set to the encoded byte count, not the character count, and must
+                // be set before the request stream is opened.
+                httpWebRequest2.ContentLength = data.Length;
+                httpWebRequest2.Proxy = null;
+
+                using (var stream = httpWebRequest2.GetRequestStream())
+                {
+                    stream.Write(data, 0, data.Length);
+                }
+
+                using (var response = (HttpWebResponse)httpWebRequest2.GetResponse())
+                {
+                    using (var stream = response.GetResponseStream())
+                    {
+                        using (var reader = new StreamReader(stream))
+                        {
+                            results = reader.ReadToEnd();
+                        }
+                    }
+                }
+
+
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Error! Could not connect the server", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                // Any failure ends the whole host process with exit code 0 once the box is
+                // dismissed, so this method never returns to its caller on error.
+                System.Environment.Exit(0);
+
+            }
+            return results;
+        }
+    }
+}
