@@ -92,9 +92,10 @@ namespace DRATAVAN
             string api_Response = "";
             string api_postData = "";
 
-            // On empty input this returns an error JSON object, not a URL, and that text is then
-            // used as the request address, which fails and is reported by MakeWebRequest.
+            // On empty input this returns an error JSON object, not a URL, which is handed back as
+            // the reply.
             string brUrl        = GetBrUrl(br_code, version);
+            if (brUrl.StartsWith("{")) return brUrl;
 
             try
             {
