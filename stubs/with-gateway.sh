@@ -20,12 +20,10 @@ done
 dotnet build "$here/gateway" -o "$dir/gateway" -v q -nologo >/dev/null
 ASPNETCORE_Kestrel__Certificates__Default__Path="$cert" \
 ASPNETCORE_Kestrel__Certificates__Default__KeyPath="$key" \
-  dotnet "$dir/gateway/Gateway.dll" --urls https://127.0.0.1:443 >"$dir/gateway.log" 2>&1 &
+  dotnet "$dir/gateway/Gateway.dll" --urls https://127.0.0.1:443 >/dev/null 2>&1 &
 pid=$!
 for i in $(seq 60); do
   curl -s https://brapi.galremex.com/ >/dev/null && break
   sleep 1
 done
-status=0
-"$@" || status=$?
-exit $status
+"$@"
