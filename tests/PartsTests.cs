@@ -1,9 +1,11 @@
 // Each part's jobs, called as the trading program calls them. The gateway tests need the stand-in up:
-// run them through stubs/with-gateway.sh, with no DISPLAY set (see the README).
+// run them through stubs/with-gateway.sh, under xvfb-run (see the README).
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Text;
 using System.Web.Script.Serialization;
+using System.Windows.Forms;
 using Xunit;
 
 public class PartsTests
@@ -17,6 +19,21 @@ public class PartsTests
         Assert.Equal(ErrorRecord("Invalid Broker Code"), AMDispatcher(part, "k", "s", "GetQuote", "{}", "", "v1"));
         Assert.Equal(ErrorRecord("Invalid Version Number"), AMDispatcher(part, "k", "s", "GetQuote", "{}", "BR", ""));
         Assert.Equal(ErrorRecord("Invalid Data"), AMDispatcher(part, "k", "s", "GetQuote", "{}", null, "v1"));
+    }
+
+    [Theory]
+    [InlineData("NORRIRIA", "{\"error_no\":\"1000\",\"error_msg\":\"Invalid Data\",\"error_type\":\"E\"}")]
+    [InlineData("DRATAVAN", "")]
+    [InlineData("QUATATRO", "{\"error_no\":\"1000\",\"error_msg\":\"Invalid Data\",\"error_type\":\"E\"}")]
+    public void AMDispatcher_hands_back_an_error_reply_once_the_warning_is_closed_when_the_gateway_cannot_be_reached(string part, string reply)
+    {
+        // The warning box runs a modal loop on this thread; this timer's tick, run by that loop, closes it.
+        var closer = new Timer { Interval = 200 };
+        closer.Tick += (sender, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Close(); };
+        closer.Start();
+
+        Assert.Equal(reply, AMDispatcher(part, "k", "s", "GetQuote", "{}", "NOGATEWAY", "v1"));
+        closer.Dispose();
     }
 
     [Theory]

@@ -81,9 +81,9 @@ namespace NORRIRIA
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message, @"Error! Could not connect the server", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-				// Any failure ends the whole host process after the dialog, so the empty-string
-				// return is reached only on success.
-				System.Environment.Exit(0);
+				// The failure is passed on after the dialog, and the caller's catch turns it into
+				// an error reply.
+				throw;
 			}
 
 			return responsejson;

@@ -70,10 +70,9 @@ namespace DRATAVAN
             catch (Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show(ex.Message, "Error! Could not connect the server", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                // Any failure, including an HTTP error status thrown by GetResponse, ends the
-                // whole process after the message box, so callers never see an empty reply from
-                // here.
-                Environment.Exit(0);
+                // Any failure, including an HTTP error status thrown by GetResponse, is passed on
+                // after the message box, and the caller's catch turns it into an empty reply.
+                throw;
             }
             return responseData;
         }

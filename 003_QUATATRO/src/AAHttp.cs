@@ -93,9 +93,9 @@ namespace QUATATRO
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "Error! Could not connect the server", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                // Any failure ends the whole host process with exit code 0 once the box is
-                // dismissed, so this method never returns to its caller on error.
-                System.Environment.Exit(0);
+                // Any failure is passed on once the box is dismissed, and the caller's catch
+                // turns it into an error reply.
+                throw;
 
             }
             return results;
