@@ -22,18 +22,20 @@ public class PartsTests
     }
 
     [Theory]
-    [InlineData("NORRIRIA", "{\"error_no\":\"1000\",\"error_msg\":\"Invalid Data\",\"error_type\":\"E\"}")]
-    [InlineData("DRATAVAN", "")]
-    [InlineData("QUATATRO", "{\"error_no\":\"1000\",\"error_msg\":\"Invalid Data\",\"error_type\":\"E\"}")]
-    public void AMDispatcher_hands_back_an_error_reply_once_the_warning_is_closed_when_the_gateway_cannot_be_reached(string part, string reply)
+    [InlineData("NORRIRIA", "Invalid Data")]
+    [InlineData("DRATAVAN", null)]
+    [InlineData("QUATATRO", "Invalid Data")]
+    public void AMDispatcher_hands_back_an_error_reply_once_the_warning_is_closed_when_the_gateway_cannot_be_reached(string part, string error_msg)
     {
         // The warning box runs a modal loop on this thread; this timer's tick, run by that loop, closes it.
-        var closer = new Timer { Interval = 200 };
-        closer.Tick += (sender, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Close(); };
-        closer.Start();
+        using (var closer = new Timer { Interval = 200 })
+        {
+            closer.Tick += (sender, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Close(); };
+            closer.Start();
 
-        Assert.Equal(reply, AMDispatcher(part, "k", "s", "GetQuote", "{}", "NOGATEWAY", "v1"));
-        closer.Dispose();
+            // DRATAVAN's AMDispatcher hands back an empty reply in place of an error record.
+            Assert.Equal(error_msg == null ? "" : ErrorRecord(error_msg), AMDispatcher(part, "k", "s", "GetQuote", "{}", "NOGATEWAY", "v1"));
+        }
     }
 
     [Theory]
