@@ -43,8 +43,7 @@ namespace QUATATRO
             return response;
         }
 
-        [return: MarshalAs(UnmanagedType.LPWStr)]
-        private static string GetBrUrl([MarshalAs(UnmanagedType.LPWStr)] string br_code, [MarshalAs(UnmanagedType.LPWStr)] string version)
+        private static string GetBrUrl(string br_code, string version)
         {
             try 
             {
@@ -65,8 +64,7 @@ namespace QUATATRO
             }
         }
 
-        [return: MarshalAs(UnmanagedType.LPWStr)]
-        private static string api_error([MarshalAs(UnmanagedType.LPWStr)] string error_no, [MarshalAs(UnmanagedType.LPWStr)] string error_msg, [MarshalAs(UnmanagedType.LPWStr)] string error_type)
+        private static string api_error(string error_no, string error_msg, string error_type)
         {
             String response = "";
             try
