@@ -8,8 +8,8 @@ using System.Collections.Specialized;
 namespace QUATATRO
 {
     /// <summary>
-    /// Static helpers for the outgoing HTTP calls; connection failures are reported to the user in
-    /// a message box rather than thrown to the caller.
+    /// Static helpers for the outgoing HTTP calls; Post and MakeWebRequest report a connection failure
+    /// to the user in a message box.
     /// </summary>
     public static class AAHttp
     {
@@ -32,7 +32,7 @@ namespace QUATATRO
                     response = client.UploadValues(uri, pairs);
                 }
             }
-            catch (System.Net.WebException e)
+            catch (WebException e)
             {
                 MessageBox.Show(e.Message, "Error! Could not connect the server", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
