@@ -61,23 +61,23 @@ namespace QUATATRO
             try
             {
 
-                HttpWebRequest httpWebRequest2 = (HttpWebRequest)WebRequest.Create(url);
+                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
 
-                httpWebRequest2.Method = "POST";
+                httpWebRequest.Method = "POST";
                 var data = Encoding.UTF8.GetBytes(postData);
 
-                httpWebRequest2.ContentType = "application/json";
+                httpWebRequest.ContentType = "application/json";
                 // The length is set to the encoded byte count, not the character count, and must
                 // be set before the request stream is opened.
-                httpWebRequest2.ContentLength = data.Length;
-                httpWebRequest2.Proxy = null;
+                httpWebRequest.ContentLength = data.Length;
+                httpWebRequest.Proxy = null;
 
-                using (var stream = httpWebRequest2.GetRequestStream())
+                using (var stream = httpWebRequest.GetRequestStream())
                 {
                     stream.Write(data, 0, data.Length);
                 }
 
-                using (var response = (HttpWebResponse)httpWebRequest2.GetResponse())
+                using (var response = (HttpWebResponse)httpWebRequest.GetResponse())
                 {
                     using (var stream = response.GetResponseStream())
                     {
