@@ -69,7 +69,7 @@ namespace DRATAVAN
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show(ex.Message, "Error! Could not connect the server", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(ex.Message, "Error! Could not connect the server", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 // Any failure, including an HTTP error status thrown by GetResponse, is passed on
                 // after the message box, and the caller's catch turns it into an empty reply.
                 throw;

@@ -21,7 +21,7 @@ namespace NORRIRIA
 				using (WebClient webClient = new WebClient())
 				{
 					webClient.Proxy = null;
-					webClient.Encoding = System.Text.Encoding.UTF8;
+					webClient.Encoding = Encoding.UTF8;
 					// Sends the pairs as a form-encoded POST; on a WebException the user sees a
 					// warning and null is returned.
 					response = webClient.UploadValues(uri, pairs);
